@@ -1,0 +1,15 @@
+using Plugin.DeviceInfo;
+using Xamarin.Forms;
+
+namespace Renrotix.Nucleo.Utilidades.Behavior
+{
+    public enum AnimationType
+    {
+        Fade,
+        FlipHorizontal,
+        FlipVertical,
+        Rotate,
+        Scale,
+        Shake
+    }
+}

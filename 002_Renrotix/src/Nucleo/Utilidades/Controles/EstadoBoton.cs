@@ -1,0 +1,8 @@
+namespace Renrotix.Nucleo.Utilidades.Controles
+{
+    public enum EstadoBoton {
+        Activado,
+        Bloqueado,
+        Desactivado
+    }
+}
