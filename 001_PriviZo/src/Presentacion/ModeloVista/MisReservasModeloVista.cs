@@ -5,7 +5,6 @@ using Renrotix.Presentacion.ModeloVista;
 using PriviZo.Negocio.Modelo;
 using PriviZo.Nucleo.Modelo.ServicioWeb;
 using PriviZo.Nucleo.Utilidades;
-using PriviZo.Nucleo.Utilidades.API;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -360,7 +359,7 @@ namespace PriviZo.Presentacion.ModeloVista
 
         private async Task<bool> PreguntaCancelarReserva()
         {
-            return await UtilidadesDialogos.PreguntaAceptarCancelar(Diccionario.Traductor.Traducir("selectorEspacios.preguntaCancelarReserva"));
+            return await UtilidadesDialogos.PreguntaAceptarCancelar(Traductor.Traducir("selectorEspacios.preguntaCancelarReserva"));
         }
 
         /// <summary>
@@ -395,7 +394,7 @@ namespace PriviZo.Presentacion.ModeloVista
                         EliminarReservaDeListaGrupoReserva(ListaReservasFuturas, reservaPuestoTrabajo);
                         ListaReservasFuturasVacia = ListaReservasFuturas == null || ListaReservasFuturas.Count < 1;
 
-                        UtilidadesDialogos.Toast(Diccionario.Traductor.Traducir("reserva.reservaCanceladaCorrectamente"));
+                        UtilidadesDialogos.Toast(Traductor.Traducir("reserva.reservaCanceladaCorrectamente"));
                     }
 
                     IsRefreshingListaReservasFuturas = false;

@@ -220,7 +220,7 @@ namespace PriviZo.Presentacion.ModeloVista
                 // This prevents a second space list from being pushed when the list is already on
                 // top.
                 if (!UtilidadesVista.PaginaEstaEnTop(typeof(ListaEspaciosVista)))
-                    await App.Current.MainPage.Navigation.PushAsync(new ListaEspaciosVista(SeleccionarEdificio));
+                    await Application.Current.MainPage.Navigation.PushAsync(new ListaEspaciosVista(SeleccionarEdificio));
             }
             catch (Exception ex)
             {

@@ -2,9 +2,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using PriviZo.Presentacion.ModeloVista;
 using Renrotix.Nucleo.Utilidades.Diccionario;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Renrotix.Presentacion.Vista;
-using PriviZo.Configuracion;
 
 namespace PriviZo.Presentacion.Vista
 {

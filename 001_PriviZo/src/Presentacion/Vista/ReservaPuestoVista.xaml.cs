@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace PriviZo.Presentacion.Vista
 {
-	[XamlFilePath("Presentacion/Vista/ReservaPuestoVista.xaml")]
 	public partial class ReservaPuestoVista : ContentPage
 	{
 		#region Atributos

@@ -39,7 +39,7 @@ namespace Renrotix.Nucleo.Modelo
         /// <summary>
         /// The titulo argument is stored as TagTitulo.
         /// </summary>
-        public ElementoMenuLateral(long id, string icono, string titulo, Type pagina, bool navegarPagina) : this(id, icono, titulo)
+        public ElementoMenuLateral(long id, string icono, string titulo, Type pagina, bool navegarPagina = false) : this(id, icono, titulo)
         {
             Pagina = pagina;
             NavegarPagina = navegarPagina;

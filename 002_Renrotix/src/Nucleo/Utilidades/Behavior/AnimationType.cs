@@ -5,6 +5,7 @@ namespace Renrotix.Nucleo.Utilidades.Behavior
 {
     public enum AnimationType
     {
+        None,
         Fade,
         FlipHorizontal,
         FlipVertical,

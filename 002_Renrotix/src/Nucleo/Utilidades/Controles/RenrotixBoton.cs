@@ -81,10 +81,4 @@ namespace Renrotix.Nucleo.Utilidades.Controles
         #endregion
     }
 
-    public enum EstadoBoton
-    {
-        Activado,
-        Bloqueado,
-        Desactivado,
-    }
 }
