@@ -213,7 +213,7 @@ namespace Telefono
             if (alertas.Count > 0)
             {
                 AlertArguments alerta = alertas[0];
-                texto.AppendLine("┌── " + (alerta.Title ?? "Alerta"));
+                texto.AppendLine("┌── " + (alerta.Title ?? "Alerta").Replace("\n", "\n│ "));
                 texto.AppendLine("│ " + alerta.Message?.Replace("\n", "\n│ "));
                 if (alerta.Accept != null)
                     texto.AppendLine("│ " + Numerar(null, () => Responder(alerta, true)) + alerta.Accept);

@@ -193,6 +193,13 @@ namespace PriviZo.Presentacion.ModeloVista
 
         #endregion
 
+        public ReservaPuestoModeloVista()
+        {
+            FechaMinimaSelector = DateTime.Today;
+            FechaSeleccionada = DateTime.Today;
+            CargarDatosApp();
+        }
+
         public override void OnAppearing()
         {
             // The preload runs only while no space is chosen, so coming back to this page keeps
@@ -601,6 +608,7 @@ namespace PriviZo.Presentacion.ModeloVista
                     // The window counts from today. With a value of 14 and today being the 3rd,
                     // the latest selectable date is the 17th.
                     FechaMaximaSelector = DateTime.Today.AddDays(AjustesPerso.DiasAntelacionReserva.Value);
+                    OnPropertyChanged(nameof(FechaMaximaSelector));
                 }
             }
             catch (Exception ex)
