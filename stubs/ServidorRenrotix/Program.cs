@@ -21,7 +21,7 @@ app.Run();
 namespace ServidorRenrotix
 {
     public record Usuario(long Id, string NombreUsuario, string Pwd, string Nombre, long IdEspacioBase);
-    public record Espacio(long Id, long? IdPadre, string Nombre, long? IdImagen);
+    public record Espacio(long Id, long? IdPadre, string Nombre, long? IdImagen, bool Flexible);
     public record Puesto(long Id, string Nombre, long IdEspacio, double? Coste, string Divisa, TimeSpan HoraMinima, TimeSpan HoraMaxima);
     public record Reserva(long Id, long IdUsuario, long IdPuesto, DateTime Inicio, DateTime Fin, double? Coste, string Divisa);
 
@@ -44,7 +44,8 @@ namespace ServidorRenrotix
         {
             JsonElement raiz = JsonDocument.Parse(File.ReadAllText(ficheroDatos)).RootElement;
             usuarios = Lista(raiz, "usuarios", e => new Usuario(e.GetProperty("id").GetInt64(), Texto(e, "usuario"), Texto(e, "pwd"), Texto(e, "nombre"), e.GetProperty("idEspacioBase").GetInt64()));
-            espacios = Lista(raiz, "espacios", e => new Espacio(e.GetProperty("id").GetInt64(), Numero(e, "idPadre"), Texto(e, "nombre"), Numero(e, "idImagen")));
+            espacios = Lista(raiz, "espacios", e => new Espacio(e.GetProperty("id").GetInt64(), Numero(e, "idPadre"), Texto(e, "nombre"), Numero(e, "idImagen"),
+                !e.TryGetProperty("flexible", out JsonElement flexible) || flexible.GetBoolean()));
             puestos = Lista(raiz, "puestos", e => new Puesto(e.GetProperty("id").GetInt64(), Texto(e, "nombre"), e.GetProperty("idEspacio").GetInt64(),
                 e.GetProperty("coste").ValueKind == JsonValueKind.Null ? null : e.GetProperty("coste").GetDouble(), Texto(e, "divisa"),
                 TimeSpan.Parse(Texto(e, "horaMinima"), Invariante), TimeSpan.Parse(Texto(e, "horaMaxima"), Invariante)));
@@ -70,7 +71,7 @@ namespace ServidorRenrotix
                 Traduccion((string)p.RouteValues["nombre"], p.Headers["IdiomaApp"].ToString()));
             MapearConSesion("/appRest/genericos/documento/descarga/{id}", (u, p) =>
                 documentos.TryGetValue((string)p.RouteValues["id"], out string doc) ? Ok(doc) : Error(NO_ENCONTRADO, "Documento no encontrado"));
-            MapearConSesion("/appRest/genericos/espacio", (u, p) => Ok(ListaEspacios()));
+            MapearConSesion("/appRest/genericos/espacio", (u, p) => Ok(ListaEspacios(p.Query["FLEXIBLE"] == "S")));
             MapearConSesion("/appRest/appPt/usuario/espacioBase", (u, p) => Ok(EspacioBase(u)));
             MapearConSesion("/appRest/appPt/pt", (u, p) => PuestosDisponibles(p.Query["ID_ESPACIO"], p.Query["FECHA"]));
             MapearConSesion("/appRest/appPt/pt/reserva/usuario", (u, p) =>
@@ -176,9 +177,10 @@ namespace ServidorRenrotix
             return puestos.Where(p => idsEspacios.Contains(p.IdEspacio) && !reservas.Any(r => r.IdPuesto == p.Id && r.Inicio.Date == dia.Date));
         }
 
-        private object ListaEspacios()
+        /// <summary>La lista plana de espacios (solo los de uso flexible si se piden así), cada uno con su padre.</summary>
+        private object ListaEspacios(bool soloFlexibles)
         {
-            return espacios.Select(e => new
+            return espacios.Where(e => e.Flexible || !soloFlexibles).Select(e => new
             {
                 idEspacio = e.Id,
                 idEspacioPadre = e.IdPadre,

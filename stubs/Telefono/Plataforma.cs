@@ -211,7 +211,24 @@ namespace Telefono
 
         protected override void EnableTimer()
         {
-            temporizador = new Timer(_ => hiloUI.Post(__ => SendSignals(64), null), null, 0, 16);
+            temporizador = new Timer(_ => hiloUI.Post(__ => Avisar(), null), null, 0, 16);
+        }
+
+        /// <summary>
+        /// Como el reloj de fotogramas de un teléfono, avisa fuera del contexto del hilo principal: lo que
+        /// espera a una animación que termina sigue después, en la cola del hilo, y no dentro del aviso.
+        /// </summary>
+        private void Avisar()
+        {
+            SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                SendSignals(64);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(hiloUI);
+            }
         }
 
         protected override void DisableTimer()

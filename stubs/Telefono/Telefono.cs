@@ -44,6 +44,7 @@ namespace Telefono
             hiloUI.Ejecutar(() =>
             {
                 Device.PlatformServices = new ServiciosPlataforma(hiloUI);
+                Ticker.SetDefault(null);
                 Device.Info = new InfoPantalla();
                 Device.SetIdiom(TargetIdiom.Phone);
                 DependencyService.RegisterSingleton<ISystemResourcesProvider>(new RecursosSistema());
@@ -85,6 +86,9 @@ namespace Telefono
             });
             return Pantalla();
         }
+
+        /// <summary>Ejecuta una acción en el hilo principal del teléfono, como haría la propia app.</summary>
+        public T EnHiloUI<T>(Func<T> accion) => hiloUI.Ejecutar(accion);
 
         private void Ejecutar(string[] partes)
         {
