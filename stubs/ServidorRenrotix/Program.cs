@@ -294,7 +294,7 @@ namespace ServidorRenrotix
         #region Utilidades
         private static IResult Ok(object objeto) => Results.Json(new { objeto, codigoError = 0 });
 
-        private static IResult Error(int codigo, string mensaje) => Results.Json(new { objeto = (object)null, codigoError = codigo, mensajeError = mensaje });
+        private static IResult Error(int codigo, string mensaje) => Results.Json(new { codigoError = codigo, mensajeError = mensaje });
 
         private static string Hora(TimeSpan hora) => DateTime.MinValue.Date.Add(hora).ToString(FORMATO_FECHA_HORA, Invariante);
 

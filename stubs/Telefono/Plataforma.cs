@@ -99,6 +99,8 @@ namespace Telefono
         }
 
         public void Detener() => cola.CompleteAdding();
+
+        public bool Detenido => cola.IsAddingCompleted;
     }
 
     /// <summary>Cuenta las peticiones HTTP en curso, para esperar a que la app reciba sus respuestas.</summary>
@@ -144,7 +146,10 @@ namespace Telefono
 
         public void BeginInvokeOnMainThread(Action accion) => hiloUI.Post(_ => accion(), null);
 
-        public Ticker CreateTicker() => new TickerTelefono(hiloUI);
+        /// <summary>El ticker de las animaciones de la app, una vez creado.</summary>
+        public TickerTelefono Ticker { get; private set; }
+
+        public Ticker CreateTicker() => Ticker = new TickerTelefono(hiloUI);
 
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 
@@ -209,9 +214,17 @@ namespace Telefono
             this.hiloUI = hiloUI;
         }
 
+        public bool Activo => temporizador != null;
+
         protected override void EnableTimer()
         {
-            temporizador = new Timer(_ => hiloUI.Post(__ => Avisar(), null), null, 0, 16);
+            temporizador = new Timer(_ =>
+            {
+                if (hiloUI.Detenido)
+                    DisableTimer();
+                else
+                    hiloUI.Post(__ => Avisar(), null);
+            }, null, 0, 16);
         }
 
         /// <summary>

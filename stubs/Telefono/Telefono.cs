@@ -25,6 +25,7 @@ namespace Telefono
         private static readonly IDisposable SuscripcionHttp = DiagnosticListener.AllListeners.Subscribe(new ObservadorHttp());
 
         private readonly HiloUI hiloUI = new HiloUI();
+        private ServiciosPlataforma servicios;
         private readonly StringWriter salida = new StringWriter();
         private readonly TextWriter consolaOriginal = Console.Out;
         private readonly List<AlertArguments> alertas = new List<AlertArguments>();
@@ -43,7 +44,7 @@ namespace Telefono
         {
             hiloUI.Ejecutar(() =>
             {
-                Device.PlatformServices = new ServiciosPlataforma(hiloUI);
+                Device.PlatformServices = servicios = new ServiciosPlataforma(hiloUI);
                 Ticker.SetDefault(null);
                 Device.Info = new InfoPantalla();
                 Device.SetIdiom(TargetIdiom.Phone);
@@ -78,7 +79,7 @@ namespace Telefono
                 {
                     Ejecutar(partes);
                 }
-                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is IndexOutOfRangeException || ex is InvalidOperationException)
+                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is InvalidCastException || ex is InvalidOperationException)
                 {
                     Console.WriteLine("(orden no válida: " + linea + ")");
                 }
@@ -133,8 +134,9 @@ namespace Telefono
 
         #region Espera
         /// <summary>
-        /// Espera a que la app se calme: nada encolado en el hilo principal, ninguna petición HTTP en curso
-        /// y ningún indicador de actividad a la vista, durante CALMA_MS (como mucho ESPERA_MAXIMA_MS).
+        /// Espera a que la app se calme: nada encolado en el hilo principal ni en el pool de hilos, ninguna
+        /// petición HTTP ni animación en curso y ningún indicador de actividad a la vista, durante CALMA_MS
+        /// (como mucho ESPERA_MAXIMA_MS).
         /// </summary>
         private void Esperar()
         {
@@ -152,7 +154,7 @@ namespace Telefono
                     Pintar(new StringBuilder());
                     return indicadorActivo;
                 });
-                if (ocupada || hiloUI.Pendientes > 0 || ObservadorHttp.EnCurso > 0)
+                if (ocupada || hiloUI.Pendientes > 0 || ObservadorHttp.EnCurso > 0 || ThreadPool.PendingWorkItemCount > 0 || servicios.Ticker?.Activo == true)
                     calma.Restart();
                 else if (calma.ElapsedMilliseconds >= CALMA_MS)
                     return;

@@ -1,5 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Text.Json;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
@@ -55,18 +60,41 @@ namespace PriviZo.Pruebas
             return linea.Groups[1].Value;
         }
 
-        /// <summary>Inicia sesión desde la página de login y devuelve la pantalla que se abre.</summary>
+        /// <summary>
+        /// Inicia sesión desde la página de login (en cualquier idioma: 3 usuario, 4 contraseña, 6 servidor,
+        /// 7 recordar, 8 política, 10 acceder) y devuelve la pantalla que se abre.
+        /// </summary>
         protected string IniciarSesion(string usuario = "ana", string pwd = "ana123", bool recordar = false)
         {
-            string pantalla = Arrancar();
-            Orden($"escribir {Numero(pantalla, "✎ Usuario")} {usuario}");
-            Orden($"escribir {Numero(pantalla, "✎ Contraseña")} {pwd}");
-            Orden($"escribir {Numero(pantalla, "✎ Servidor")} {Url}");
+            Arrancar();
+            Orden($"escribir 3 {usuario}");
+            Orden($"escribir 4 {pwd}");
+            Orden($"escribir 6 {Url}");
             if (recordar)
                 Orden("tocar 7");
             Orden("tocar 8");
-            return Tocar(pantalla, "Acceder");
+            return Orden("tocar 10");
         }
+
+        protected void PararServidor() => servidor.StopAsync().Wait();
+
+        /// <summary>Reserva un puesto de 8:00 a 14:00 del día dado directamente en el servidor, como otro usuario haría.</summary>
+        protected void ReservarEnServidor(string usuario, string pwd, long idPuesto, DateTime dia)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(Url) })
+            {
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + pwd)));
+                string token = JsonDocument.Parse(http.GetStringAsync("appRest/genericos/login?NOMBRE_MODULO=APP_PT").Result)
+                    .RootElement.GetProperty("objeto").GetProperty("idsEncriptadas").GetString();
+                http.DefaultRequestHeaders.Authorization = null;
+                http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes(token)));
+                string fecha = dia.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
+                var cuerpo = new StringContent($"{{\"idPuesto\":{idPuesto},\"fechaInicio\":\"{fecha} 08:00:00\",\"fechaFin\":\"{fecha} 14:00:00\"}}", Encoding.UTF8, "application/json");
+                Assert.Contains("\"objeto\":true", http.PostAsync("appRest/appPt/pt/reserva", cuerpo).Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        protected static string Fecha(DateTime dia) => dia.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
 
         public void Dispose()
         {
