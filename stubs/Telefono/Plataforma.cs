@@ -147,9 +147,9 @@ namespace Telefono
         public void BeginInvokeOnMainThread(Action accion) => hiloUI.Post(_ => accion(), null);
 
         /// <summary>El ticker de las animaciones de la app, una vez creado.</summary>
-        public TickerTelefono Ticker { get; private set; }
+        public TickerTelefono TickerApp { get; private set; }
 
-        public Ticker CreateTicker() => Ticker = new TickerTelefono(hiloUI);
+        public Ticker CreateTicker() => TickerApp = new TickerTelefono(hiloUI);
 
         public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
 

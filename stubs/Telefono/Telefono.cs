@@ -79,7 +79,7 @@ namespace Telefono
                 {
                     Ejecutar(partes);
                 }
-                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is InvalidCastException || ex is InvalidOperationException)
+                catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is InvalidCastException || ex is InvalidOperationException || ex is NullReferenceException)
                 {
                     Console.WriteLine("(orden no válida: " + linea + ")");
                 }
@@ -154,7 +154,7 @@ namespace Telefono
                     Pintar(new StringBuilder());
                     return indicadorActivo;
                 });
-                if (ocupada || hiloUI.Pendientes > 0 || ObservadorHttp.EnCurso > 0 || ThreadPool.PendingWorkItemCount > 0 || servicios.Ticker?.Activo == true)
+                if (ocupada || hiloUI.Pendientes > 0 || ObservadorHttp.EnCurso > 0 || ThreadPool.PendingWorkItemCount > 0 || servicios.TickerApp?.Activo == true)
                     calma.Restart();
                 else if (calma.ElapsedMilliseconds >= CALMA_MS)
                     return;

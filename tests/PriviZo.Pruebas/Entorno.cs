@@ -8,6 +8,7 @@ using System.Text.Json;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.Logging;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -32,11 +33,20 @@ namespace PriviZo.Pruebas
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", carpeta);
             Environment.SetEnvironmentVariable("LANG", "es_ES.UTF-8");
 
-            servidor = WebApplication.CreateBuilder().Build();
-            servidor.Urls.Add("http://127.0.0.1:0");
+            servidor = CrearServidor();
             new ServidorRenrotix.Servidor(Path.Combine(AppContext.BaseDirectory, "datos.json")).Mapear(servidor);
             servidor.StartAsync().Wait();
             Url = servidor.Urls.First();
+        }
+
+        /// <summary>Un servidor web en un puerto libre de 127.0.0.1, sin registro en la consola.</summary>
+        public static WebApplication CrearServidor()
+        {
+            WebApplicationBuilder constructor = WebApplication.CreateBuilder();
+            constructor.Logging.ClearProviders();
+            WebApplication servidor = constructor.Build();
+            servidor.Urls.Add("http://127.0.0.1:0");
+            return servidor;
         }
 
         /// <summary>Arranca la app en un teléfono nuevo (cerrando el anterior) y devuelve la primera pantalla.</summary>
