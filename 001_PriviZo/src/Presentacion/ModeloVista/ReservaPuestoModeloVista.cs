@@ -526,8 +526,7 @@ namespace PriviZo.Presentacion.ModeloVista
         {
             EdificioSeleccionado = edificio;
             EspacioSeleccionado = espacioSeleccionado;
-            // The data only loads once a date is also set. With FechaSeleccionada still null this
-            // call does nothing.
+            // The data loads for the selected date, which the constructor sets to today.
             _ = CargarDatosEspacioAsync();
         }
 
