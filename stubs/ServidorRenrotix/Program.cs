@@ -66,29 +66,29 @@ namespace ServidorRenrotix
 
             app.MapGet("/appRest/genericos/login", (HttpRequest peticion) => Login(peticion));
 
-            MapearConSesion("/appRest/genericos/constante/{nombre}", (u, p) => Constante((string)p.RouteValues["nombre"]));
-            MapearConSesion("/appRest/genericos/constante/{nombre}/traduccion", (u, p) =>
+            MapearConSesion("/appRest/genericos/constante/{nombre}", (u, p, _) => Constante((string)p.RouteValues["nombre"]));
+            MapearConSesion("/appRest/genericos/constante/{nombre}/traduccion", (u, p, _) =>
                 Traduccion((string)p.RouteValues["nombre"], p.Headers["IdiomaApp"].ToString()));
-            MapearConSesion("/appRest/genericos/documento/descarga/{id}", (u, p) =>
+            MapearConSesion("/appRest/genericos/documento/descarga/{id}", (u, p, _) =>
                 documentos.TryGetValue((string)p.RouteValues["id"], out string doc) ? Ok(doc) : Error(NO_ENCONTRADO, "Documento no encontrado"));
-            MapearConSesion("/appRest/genericos/espacio", (u, p) => Ok(ListaEspacios(p.Query["FLEXIBLE"] == "S")));
-            MapearConSesion("/appRest/appPt/usuario/espacioBase", (u, p) => Ok(EspacioBase(u)));
-            MapearConSesion("/appRest/appPt/pt", (u, p) => PuestosDisponibles(p.Query["ID_ESPACIO"], p.Query["FECHA"]));
-            MapearConSesion("/appRest/appPt/pt/reserva/usuario", (u, p) =>
+            MapearConSesion("/appRest/genericos/espacio", (u, p, _) => Ok(ListaEspacios(p.Query["FLEXIBLE"] == "S")));
+            MapearConSesion("/appRest/appPt/usuario/espacioBase", (u, p, _) => Ok(EspacioBase(u)));
+            MapearConSesion("/appRest/appPt/pt", (u, p, _) => PuestosDisponibles(p.Query["ID_ESPACIO"], p.Query["FECHA"]));
+            MapearConSesion("/appRest/appPt/pt/reserva/usuario", (u, p, _) =>
                 ReservasUsuario(u, p.Query["FECHA_RESERVA_DESDE"], p.Query["FECHA_RESERVA_HASTA"]));
-            MapearConSesion("/appRest/appPt/pt/reserva", (u, p) => AltaReserva(u, JsonDocument.Parse(p.HttpContext.Items["cuerpo"].ToString()).RootElement), post: true);
-            MapearConSesion("/appRest/appPt/pt/reserva/{id}", (u, p) => CancelarReserva(u, (string)p.RouteValues["id"]), post: true);
+            MapearConSesion("/appRest/appPt/pt/reserva", (u, p, cuerpo) => AltaReserva(u, JsonDocument.Parse(cuerpo).RootElement), post: true);
+            MapearConSesion("/appRest/appPt/pt/reserva/{id}", (u, p, _) => CancelarReserva(u, (string)p.RouteValues["id"]), post: true);
 
-            void MapearConSesion(string ruta, Func<Usuario, HttpRequest, IResult> atender, bool post = false)
+            void MapearConSesion(string ruta, Func<Usuario, HttpRequest, string, IResult> atender, bool post = false)
             {
                 Delegate manejador = async (HttpRequest peticion) =>
                 {
-                    peticion.HttpContext.Items["cuerpo"] = await new StreamReader(peticion.Body).ReadToEndAsync();
+                    string cuerpo = await new StreamReader(peticion.Body).ReadToEndAsync();
                     Usuario usuario = UsuarioSesion(peticion.Headers.Authorization.ToString());
                     if (usuario == null)
                         return Error(ERROR_SESION, "Sesión no válida. Vuelva a iniciar sesión.");
                     lock (reservas)
-                        return atender(usuario, peticion);
+                        return atender(usuario, peticion, cuerpo);
                 };
                 if (post)
                     app.MapPost(ruta, manejador);

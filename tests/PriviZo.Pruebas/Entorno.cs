@@ -91,16 +91,24 @@ namespace PriviZo.Pruebas
         /// <summary>Reserva un puesto de 8:00 a 14:00 del día dado directamente en el servidor, como otro usuario haría.</summary>
         protected void ReservarEnServidor(string usuario, string pwd, long idPuesto, DateTime dia)
         {
+            string token = TokenDelServidor(usuario, pwd);
             using (var http = new HttpClient { BaseAddress = new Uri(Url) })
             {
-                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + pwd)));
-                string token = JsonDocument.Parse(http.GetStringAsync("appRest/genericos/login?NOMBRE_MODULO=APP_PT").Result)
-                    .RootElement.GetProperty("objeto").GetProperty("idsEncriptadas").GetString();
-                http.DefaultRequestHeaders.Authorization = null;
                 http.DefaultRequestHeaders.TryAddWithoutValidation("Authorization", Convert.ToBase64String(Encoding.UTF8.GetBytes(token)));
                 string fecha = dia.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture);
                 var cuerpo = new StringContent($"{{\"idPuesto\":{idPuesto},\"fechaInicio\":\"{fecha} 08:00:00\",\"fechaFin\":\"{fecha} 14:00:00\"}}", Encoding.UTF8, "application/json");
                 Assert.Contains("\"objeto\":true", http.PostAsync("appRest/appPt/pt/reserva", cuerpo).Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        /// <summary>El token cifrado que da el login del servidor sustituto.</summary>
+        protected string TokenDelServidor(string usuario, string pwd)
+        {
+            using (var http = new HttpClient { BaseAddress = new Uri(Url) })
+            {
+                http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes(usuario + ":" + pwd)));
+                return JsonDocument.Parse(http.GetStringAsync("appRest/genericos/login?NOMBRE_MODULO=APP_PT").Result)
+                    .RootElement.GetProperty("objeto").GetProperty("idsEncriptadas").GetString();
             }
         }
 

@@ -136,7 +136,7 @@ namespace PriviZo.Pruebas
             {
                 foreach (object respuesta in new object[]
                 {
-                    new { nombrePersona = "Ana", idsEncriptadas = TokenDelServidor() },
+                    new { nombrePersona = "Ana", idsEncriptadas = TokenDelServidor("ana", "ana123") },
                     new { nombrePersona = "Ana", fechaConexion = "15/12/2026 08:00:00" },
                     new { nombrePersona = "Ana", fechaConexion = "15/12/2026 08:00:00", idsEncriptadas = "no es un token" },
                 })
@@ -153,17 +153,6 @@ namespace PriviZo.Pruebas
             finally
             {
                 await servidor.StopAsync();
-            }
-        }
-
-        /// <summary>Un token como los del servidor, cifrado por el propio servidor sustituto.</summary>
-        private string TokenDelServidor()
-        {
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                http.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Basic", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("ana:ana123")));
-                return System.Text.Json.JsonDocument.Parse(http.GetStringAsync(Url + "/appRest/genericos/login?NOMBRE_MODULO=APP_PT").Result)
-                    .RootElement.GetProperty("objeto").GetProperty("idsEncriptadas").GetString();
             }
         }
 
