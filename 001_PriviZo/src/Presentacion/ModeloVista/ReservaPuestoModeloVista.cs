@@ -376,16 +376,15 @@ namespace PriviZo.Presentacion.ModeloVista
             HabilitarPickerPuesto = false;
             TexoPorDefectoPicker = "";
             // Clearing the selection also turns off the booking button through the
-            // PuestoSeleccionado setter. A desk from the previous list therefore cannot be booked
-            // against the new date.
+            // PuestoSeleccionado setter, and the previous list is dropped. A desk from the previous
+            // list therefore cannot be booked against the new date, even if this load fails.
             PuestoSeleccionado = null;
+            ListaPuestosTrabajo = null;
 
             try
             {
                 if (idEspacio != null && idEspacio != -1)
                 {
-                    // The list is only replaced on success. If the call throws, the previous
-                    // ListaPuestosTrabajo stays and decides the picker state in the finally block.
                     ListaPuestosTrabajo = await modeloPuestoTrabajo.ObtenerPuestosTrabajoDisponibles(idEspacio.Value, fechaSeleccionada);
                 }
             }
