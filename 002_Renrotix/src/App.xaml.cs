@@ -16,7 +16,7 @@ namespace Renrotix
             InitializeComponent();
 
             // Any startup failure is reduced to a translated internal-error toast instead of
-            // crashing the constructor.
+            // crashing the constructor, and the login page is opened below.
             try
             {
                 // The language is loaded before anything else so the error toast below and the
@@ -31,7 +31,7 @@ namespace Renrotix
                     // the login page is shown.
                     Page paginaPrincipal = UtilidadesVista.InstanciarPagina("PaginaBaseVista");
 
-                    // If the page cannot be instantiated, MainPage stays unset on this path.
+                    // If the page cannot be instantiated, the login page is opened below.
                     if (paginaPrincipal != null)
                     {
                         MainPage = new NavigationPage(paginaPrincipal);
@@ -46,6 +46,12 @@ namespace Renrotix
             {
                 // Mostramos un mensaje toast de error interno capturado
                 UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"));
+            }
+
+            // Sin página principal la app no tendría nada que mostrar: se abre el login
+            if (MainPage == null)
+            {
+                MainPage = new NavigationPage(new LoginVista());
             }
         }
 

@@ -67,7 +67,7 @@ namespace PriviZo.Pruebas
         }
 
         [Fact]
-        public void Login_MostrarYOcultarContrasena()
+        public void Login_MostrarYOcultarContrasena_YGuardarlaSegunElInterruptor()
         {
             string pantalla = Orden($"escribir {Numero(Arrancar(), "✎ Contraseña")} secreta");
             Assert.Contains("✎ Contraseña: •••••••", pantalla);
@@ -76,6 +76,12 @@ namespace PriviZo.Pruebas
             Assert.Contains("✎ Contraseña: secreta", pantalla);
             pantalla = Tocar(pantalla, "(imagen icono_ojo)");
             Assert.Contains("✎ Contraseña: •••••••", pantalla);
+
+            // Guardar contraseña (7) después de escribirla la guarda; quitarlo la borra.
+            Orden("tocar 7");
+            Assert.Contains("✎ Contraseña: •••••••", Arrancar());
+            Orden("tocar 7");
+            Assert.Contains("✎ Contraseña: \n", Arrancar());
         }
 
         [Fact]

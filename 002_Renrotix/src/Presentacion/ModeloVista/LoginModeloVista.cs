@@ -74,6 +74,9 @@ namespace Renrotix.Presentacion.ModeloVista
       {
         SetValue(ref _recordarPwd, value);
         Ajustes.RecordarPwd = value;
+        // The stored password follows the switch: the typed one is saved when it is turned on and
+        // cleared when it is turned off.
+        Ajustes.PwdUsuario = value ? Password : null;
       }
     }
     
@@ -108,14 +111,13 @@ namespace Renrotix.Presentacion.ModeloVista
       MostrarCargando = false;
     }
 
-    void AcercaDe()
+    async void AcercaDe()
     {
       if (CanClick())
       {
         DisableClick();
-        Application.Current.MainPage.Navigation.PushAsync(new AcercaDeVista())
-          .ConfigureAwait(false);
-        // The push is not awaited, so clicks are re-enabled as soon as it starts.
+        await Application.Current.MainPage.Navigation.PushAsync(new AcercaDeVista());
+        // Clicks are re-enabled once the push has finished, so a second tap cannot push a second page.
         EnableClick();
       }
     }

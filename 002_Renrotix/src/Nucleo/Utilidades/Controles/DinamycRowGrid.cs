@@ -45,8 +45,8 @@ namespace Renrotix.Nucleo.Utilidades.Controles
             SizeChanged += (sender, e) =>
             {
                 // Height depends on Width, which is only known after layout, so it is recomputed
-                // on each size change. Row height always divides by 3, whatever Columnas is: Width
-                // 320 with spacing 6 and 3 columns gives (320 - 12) / 3 ≈ 102.7 per row.
+                // on each size change. Rows are as tall as the columns are wide: Width 320 with
+                // spacing 6 and 3 columns gives (320 - 12) / 3 ≈ 102.7 per row.
                 RecaulcularAlura();
             };
 
@@ -172,7 +172,7 @@ namespace Renrotix.Nucleo.Utilidades.Controles
         private void RecaulcularAlura()
         {
             // Se recalcula la altura con el formato de un "tile view" segun se han añadido mas columnas
-            HeightRequest = ((Width - (ColumnDefinitions.Count - 1) * ColumnSpacing) / 3) * RowDefinitions.Count;
+            HeightRequest = ((Width - (ColumnDefinitions.Count - 1) * ColumnSpacing) / ColumnDefinitions.Count) * RowDefinitions.Count;
         }
     }
 }
