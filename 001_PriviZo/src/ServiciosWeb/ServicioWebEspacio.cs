@@ -42,7 +42,7 @@ namespace PriviZo.ServiciosWeb
                 if (respuesta == null)
                 {
                     Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspaciosDisponiblesConPT), "Respuesta nula");
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42);
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;
@@ -55,7 +55,7 @@ namespace PriviZo.ServiciosWeb
             {
                 // Code -10 is shown as a blocking alert; every other web service code, including
                 // the -42 raised above, is only a toast.
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -67,12 +67,12 @@ namespace PriviZo.ServiciosWeb
             catch (JsonException jEx)
             {
                 Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspaciosDisponiblesConPT), "Error Json",jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspaciosDisponiblesConPT), "Error interno",ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             return null;
 
@@ -93,7 +93,7 @@ namespace PriviZo.ServiciosWeb
                 if (respuesta == null)
                 {
                     Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspacioBaseUsuario), "Respuesta nula");
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42);
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;
@@ -104,7 +104,7 @@ namespace PriviZo.ServiciosWeb
             }
             catch (WebServiceException ex)
             {
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -118,12 +118,12 @@ namespace PriviZo.ServiciosWeb
                 // The log tag names GetEspaciosDisponiblesConPT even though this method is a
                 // different call.
                 Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspaciosDisponiblesConPT), "Error Json", jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebEspacio) + ") " + nameof(GetEspaciosDisponiblesConPT), "Error interno", ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             return null;
 

@@ -38,7 +38,7 @@ namespace PriviZo.ServiciosWeb
                 if (respuesta == null)
                 {
                     Log.e("(" + nameof(ServicioWebPuestoTrabajo) + ") " + nameof(GetListaPuestosTrabajoDisponibles), "Respuesta nula");
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42);
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;
@@ -50,7 +50,7 @@ namespace PriviZo.ServiciosWeb
             catch (WebServiceException ex)
             {
                 // Only -10 is escalated to an alert; other codes become toasts.
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -62,12 +62,12 @@ namespace PriviZo.ServiciosWeb
             catch (JsonException jEx)
             {
                 Log.e("(" + nameof(ServicioWebPuestoTrabajo) + ") " + nameof(GetListaPuestosTrabajoDisponibles), "Error Json", jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebPuestoTrabajo) + ") " + nameof(GetListaPuestosTrabajoDisponibles), "Error interno", ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             // Reached only after a handler has informed the user; callers should not show a second
             // message.

@@ -40,7 +40,7 @@ namespace PriviZo.ServiciosWeb
                 if (respuesta == null)
                 {
                     Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(GetListaReservasUsuario), "Respuesta nula");
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42);
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;
@@ -51,7 +51,7 @@ namespace PriviZo.ServiciosWeb
             }
             catch (WebServiceException ex)
             {
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -63,12 +63,12 @@ namespace PriviZo.ServiciosWeb
             catch (JsonException jEx)
             {
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(GetListaReservasUsuario), "Error Json", jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(GetListaReservasUsuario), "Error interno", ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             // Null means the request failed and the user was already notified, whereas an empty
             // list means the user has no bookings.
@@ -94,7 +94,7 @@ namespace PriviZo.ServiciosWeb
             }
             catch (WebServiceException ex)
             {
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -106,12 +106,12 @@ namespace PriviZo.ServiciosWeb
             catch (JsonException jEx)
             {
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(AltaReservaPuestoTrabajo), "Error Json", jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(AltaReservaPuestoTrabajo), "Error interno", ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             return false;
         }
@@ -136,7 +136,7 @@ namespace PriviZo.ServiciosWeb
             }
             catch (WebServiceException ex)
             {
-                if (ex.ErrorCode == -10)
+                if (ex.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ex.Message, ex.ErrorCode);
                 }
@@ -150,12 +150,12 @@ namespace PriviZo.ServiciosWeb
                 // The log tag names AltaReservaPuestoTrabajo although this is the cancellation
                 // call.
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(AltaReservaPuestoTrabajo), "Error Json", jEx);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
             }
             catch (Exception ex)
             {
                 Log.e("(" + nameof(ServicioWebReservaPuestoTrabajo) + ") " + nameof(AltaReservaPuestoTrabajo), "Error interno", ex);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
             return false;
         }

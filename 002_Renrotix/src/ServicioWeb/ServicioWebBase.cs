@@ -98,7 +98,7 @@ namespace Renrotix.ServicioWeb
             if (!UtilidadesServicioWeb.HayConexion())
             {
                 Log.e($"({GetType().Name}) EjecutarLlamadaWebService", $"No hay acceso a internet");
-                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.noConexion"), -10);
+                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.noConexion"), (int)CodigoErrorServicioWeb.NoInternet);
             }
 
             IRestClient client = new RestClient(url);
@@ -145,7 +145,7 @@ namespace Renrotix.ServicioWeb
             if (response == null)
             {
                 Log.e($"({GetType().Name}) EjecutarLlamadaWebService", $"Respuesta nula");
-                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.falloConexion"), -52);
+                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.falloConexion"), (int)CodigoErrorServicioWeb.ErrorInterno);
             }
 
             if (!response.IsSuccessful)
@@ -156,18 +156,18 @@ namespace Renrotix.ServicioWeb
                 // reported even without a status code.
                 switch (response.ResponseStatus)
                 {
-                    case ResponseStatus.TimedOut: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.timeout"), -23);
+                    case ResponseStatus.TimedOut: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.timeout"), (int)CodigoErrorServicioWeb.Timeout);
                     case ResponseStatus.Error:
-                    case ResponseStatus.Aborted: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.falloConexion"), -21);
+                    case ResponseStatus.Aborted: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.falloConexion"), (int)CodigoErrorServicioWeb.FalloConexion);
                 }
 
                 // Any other HTTP failure is reported as a generic connection error with code -21.
                 switch (response.StatusCode)
                 {
-                    case HttpStatusCode.NotFound: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.paginaNoEncontrada"), -22);
+                    case HttpStatusCode.NotFound: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.paginaNoEncontrada"), (int)CodigoErrorServicioWeb.ServidorIncorrecto);
                     case HttpStatusCode.RequestTimeout:
-                    case HttpStatusCode.GatewayTimeout: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.timeout"), -23);
-                    default: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -21);
+                    case HttpStatusCode.GatewayTimeout: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.timeout"), (int)CodigoErrorServicioWeb.Timeout);
+                    default: throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.FalloConexion);
                 }
             }
 
@@ -176,7 +176,7 @@ namespace Renrotix.ServicioWeb
             if (UtilidadesServicioWeb.PaginaRenrotixNoEncontrada(response))
             {
                 Log.e($"({GetType().Name}) EjecutarLlamadaWebService", $"Servidor RENROTIX no encontrada");
-                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.paginaNoEncontrada"), -22);
+                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.paginaNoEncontrada"), (int)CodigoErrorServicioWeb.ServidorIncorrecto);
             }
 
             RespuestaWS<T> contenido = GetContenidoRespuesta<T>(response);
@@ -184,14 +184,14 @@ namespace Renrotix.ServicioWeb
             if (contenido == null)
             {
                 Log.e($"({GetType().Name}) EjecutarLlamadaWebService", $"Resultado vacío");
-                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -41);
+                throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ResultadoVacio);
             }
 
             // A missing response code is treated as success; any non-zero code becomes a
             // ServerException carrying the server's message and code.
             if (contenido.CodigoRespuesta != null)
             {
-                if (contenido.CodigoRespuesta != 0)
+                if (contenido.CodigoRespuesta != CodigoRespuestaServidorRenrotix.Ok)
                 {
                     Log.e($"({GetType().Name}) EjecutarLlamadaWebService", contenido.MensajeRespuesta);
                     throw new ServerException(contenido.MensajeRespuesta, contenido.CodigoRespuesta.Value);

@@ -39,7 +39,7 @@ namespace Renrotix.ServicioWeb
                     Log.e($"(ServicioWebConstante) ObtenerValorConstante({nombreConstante})", $"Respuesta vacía");
                     // A null result is turned into an error with code -42 so the user sees a
                     // message.
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42);
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return resultado;
@@ -59,7 +59,7 @@ namespace Renrotix.ServicioWeb
             {
                 // Lack of connection is shown as a blocking alert, other web errors only as a
                 // toast.
-                if (ce.ErrorCode == -10)
+                if (ce.ErrorCode == (int)CodigoErrorServicioWeb.NoInternet)
                 {
                     UtilidadesDialogos.Alerta(ce.Message, ce.ErrorCode);
                 }
@@ -73,14 +73,14 @@ namespace Renrotix.ServicioWeb
             catch (JsonException je)
             {
                 Log.e($"(ServicioWebConstante) ObtenerValorConstante({nombreConstante})", $"Error Json", je);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
 
                 return null;
             }
             catch (Exception e)
             {
                 Log.e($"(ServicioWebConstante) ObtenerValorConstante({nombreConstante})", $"Error interno", e);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52);
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
 
                 return null;
             }

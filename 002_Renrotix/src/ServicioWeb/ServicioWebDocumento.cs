@@ -50,7 +50,7 @@ namespace Renrotix.ServicioWeb
 					// A null body is rethrown as a WebServiceException with code -42, so it is
 					// handled by the WebServiceException catch below and ends up as a toast and a
 					// null return.
-					throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42); //ERROR: RESPUESTA_VACIA
+					throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;
@@ -80,8 +80,8 @@ namespace Renrotix.ServicioWeb
 				// thrown above, only get a toast.
 				switch (error.ErrorCode)
 				{
-					//Signos incorrectos
-					case -10:
+					//Sin conexión a internet
+					case (int)CodigoErrorServicioWeb.NoInternet:
                         //Mostramos el error
                         UtilidadesDialogos.Alerta(error.Message, error.ErrorCode);
                         break;
@@ -99,13 +99,13 @@ namespace Renrotix.ServicioWeb
                 Log.e("(ServicioWebDocumento) DescargarBinarioDocumento", "Error Json", error);
                 // JSON failures are reported with the connection-error text under their own code
                 // -51, so the user sees a connection problem.
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51); //ERROR JSON
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
                 return null;
             }
             catch (Exception error)
 			{
                 Log.e("(ServicioWebDocumento) DescargarBinarioDocumento", "Error interno", error);
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52); //ERROR INTERNO
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
                 return null;
             }
         }
@@ -136,7 +136,7 @@ namespace Renrotix.ServicioWeb
                     Log.e("(ServicioWebDocumento) DescargarBinarioDocumento", "Respuesta vacía");
                     // In the background variant this throw is caught just below and turned into a
                     // silent null; only the log line above records it.
-                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42); //ERROR: RESPUESTA_VACIA
+                    throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                 }
 
                 return respuesta;

@@ -90,7 +90,7 @@ namespace Renrotix.ServicioWeb
                         Log.e("(ServicioWebSesion) Login", "Respuesta vacía");
 						// An empty session is turned into code -42 so it is reported through the
 						// WebServiceException handler like other connection failures.
-						throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), -42); //ERROR: RESPUESTA_VACIA
+						throw new WebServiceException(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.RespuestaIncorrecta);
                     }
 
                     respuesta = sesion;
@@ -112,12 +112,12 @@ namespace Renrotix.ServicioWeb
                     switch (error.ErrorCode)
                     {
                         // El servidor no está disponible
-                        case -22:
+                        case (int)CodigoErrorServicioWeb.ServidorIncorrecto:
                             UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.servidorIncorrecto"), error.ErrorCode);
                             break;
 
-                        //Sercidor incorrecto
-                        case -10:
+                        //Sin conexión a internet
+                        case (int)CodigoErrorServicioWeb.NoInternet:
                             UtilidadesDialogos.Alerta(error.Message, error.ErrorCode);
                             break;
 
@@ -134,7 +134,7 @@ namespace Renrotix.ServicioWeb
                     Log.e("(ServicioWebSesion) Login", "Error Json", error);
                     // JSON errors use code -51 and the connection-error text, the same as in
                     // document download.
-                    UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), -51); //ERROR JSON
+                    UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorConexion"), (int)CodigoErrorServicioWeb.ErrorJson);
 
                     //Respuesta de error
                     respuesta = null;
@@ -142,7 +142,7 @@ namespace Renrotix.ServicioWeb
                 catch (Exception error)
                 {
                     Log.e("(ServicioWebSesion) Login", "Error interno", error);
-                    UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), -52); //ERROR INTERNO
+                    UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.errorInterno"), (int)CodigoErrorServicioWeb.ErrorInterno);
                   
                     //Respuesta de error
                     respuesta = null;
@@ -153,7 +153,7 @@ namespace Renrotix.ServicioWeb
                 Log.e("(ServicioWebSesion) Login", "No se ha podido crear la url");
                 // Code -22 here matches the web service code handled above, so an invalid URL and
                 // an unreachable server both show the same message.
-                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.servidorIncorrecto"), -22); //ERROR SERVIDOR INCORRECTO
+                UtilidadesDialogos.Toast(Traductor.Traducir("serviciosWeb.error.servidorIncorrecto"), (int)CodigoErrorServicioWeb.ServidorIncorrecto);
 
                 //Respuesta de error
                 respuesta = null;

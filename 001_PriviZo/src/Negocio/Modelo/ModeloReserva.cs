@@ -19,13 +19,13 @@ namespace PriviZo.Negocio.Modelo
             ServicioWebReservaPuestoTrabajo servicioWebReservaPuestoTrabajo = new ServicioWebReservaPuestoTrabajo();
             // "SYSDATE" is sent as the lower date bound, so the service returns bookings from now
             // on; the historic list passes it as the upper bound instead.
-            return await servicioWebReservaPuestoTrabajo.GetListaReservasUsuario("SYSDATE", null);
+            return await servicioWebReservaPuestoTrabajo.GetListaReservasUsuario(UtilidadesServicioWeb.VALOR_WEB_SERVICE_SYSDATE, null);
         }
 
         public async Task<List<ReservaPuestoTrabajo>> ObtenerReservasHistoricasUsuario()
         {
             ServicioWebReservaPuestoTrabajo servicioWebReservaPuestoTrabajo = new ServicioWebReservaPuestoTrabajo();
-            return await servicioWebReservaPuestoTrabajo.GetListaReservasUsuario(null, "SYSDATE");
+            return await servicioWebReservaPuestoTrabajo.GetListaReservasUsuario(null, UtilidadesServicioWeb.VALOR_WEB_SERVICE_SYSDATE);
         }
 
         /// <summary>
