@@ -39,7 +39,7 @@ namespace PriviZo.Negocio.Modelo
         /// </summary>
         public double? CalcularPrecioReservaPorHoras(PuestoTrabajo puestoTrabajo, TimeSpan horaInicioReserva, TimeSpan horaFinReserva)
         {
-            double? CosteReesrva=null;
+            double? costeReserva=null;
             // TotalHours of a TimeSpan always has a value, so only a missing rate or workstation
             // leads to null.
             double? horasReserva = (horaFinReserva.Subtract(horaInicioReserva)).TotalHours;
@@ -48,11 +48,11 @@ namespace PriviZo.Negocio.Modelo
             {
                 if (puestoTrabajo.CosteReserva.HasValue && horasReserva.HasValue)
                 {
-                    CosteReesrva = puestoTrabajo.CosteReserva * horasReserva;
+                    costeReserva = puestoTrabajo.CosteReserva * horasReserva;
                 }  
             }
 
-            return CosteReesrva;
+            return costeReserva;
         }
 
     }

@@ -290,14 +290,14 @@ namespace PriviZo.Presentacion.ModeloVista
 
 
 
-        private static bool ExisteGrupoConFecha(ObservableCollection<GrupoReserva> listaGrposReservas, DateTime fecha)
+        private static bool ExisteGrupoConFecha(ObservableCollection<GrupoReserva> listaGruposReservas, DateTime fecha)
         {
-            return listaGrposReservas.Any(grupo => grupo.Fecha.Date.Equals(fecha.Date));
+            return listaGruposReservas.Any(grupo => grupo.Fecha.Date.Equals(fecha.Date));
         }
 
-        private static GrupoReserva ObtenerGrupoConFecha(ObservableCollection<GrupoReserva> listaGrposReservas, DateTime fecha)
+        private static GrupoReserva ObtenerGrupoConFecha(ObservableCollection<GrupoReserva> listaGruposReservas, DateTime fecha)
         {
-            return listaGrposReservas.FirstOrDefault(grupo => grupo.Fecha.Date.Equals(fecha.Date));
+            return listaGruposReservas.FirstOrDefault(grupo => grupo.Fecha.Date.Equals(fecha.Date));
         }
 
         /// <summary>
@@ -337,11 +337,11 @@ namespace PriviZo.Presentacion.ModeloVista
         /// header is left with no bookings. Lists that are null or empty, and a null booking, are
         /// ignored.
         /// </summary>
-        private void EliminarReservaDeListaGrupoReserva(ObservableCollection<GrupoReserva> listaGrposReservas, ReservaPuestoTrabajo reserva)
+        private void EliminarReservaDeListaGrupoReserva(ObservableCollection<GrupoReserva> listaGruposReservas, ReservaPuestoTrabajo reserva)
         {
-            if (listaGrposReservas != null && listaGrposReservas.Count > 0 && reserva != null)
+            if (listaGruposReservas != null && listaGruposReservas.Count > 0 && reserva != null)
             {
-                var grupoReserva = ObtenerGrupoConFecha(listaGrposReservas, reserva.FechaInicio.Value.Date);
+                var grupoReserva = ObtenerGrupoConFecha(listaGruposReservas, reserva.FechaInicio.Value.Date);
 
                 if (grupoReserva != null)
                 {
@@ -349,7 +349,7 @@ namespace PriviZo.Presentacion.ModeloVista
 
                     if (grupoReserva.Count == 0)
                     {
-                        listaGrposReservas.Remove(grupoReserva);
+                        listaGruposReservas.Remove(grupoReserva);
                     }
                 }
             }
@@ -384,12 +384,12 @@ namespace PriviZo.Presentacion.ModeloVista
                     // The refresh spinner covers the cancellation request.
                     IsRefreshingListaReservasFuturas = true;
 
-                    var proyecto = new ModeloReserva();
+                    var modeloReserva = new ModeloReserva();
 
                     // Only a confirmed cancellation removes the booking, and it is removed from
                     // the local list instead of reloading it. On failure the list stays unchanged
                     // and no message is shown.
-                    if (await proyecto.CancelarReservaPuestoTrabajo(idReserva))
+                    if (await modeloReserva.CancelarReservaPuestoTrabajo(idReserva))
                     {
                         EliminarReservaDeListaGrupoReserva(ListaReservasFuturas, reservaPuestoTrabajo);
                         ListaReservasFuturasVacia = ListaReservasFuturas == null || ListaReservasFuturas.Count < 1;

@@ -39,12 +39,12 @@ namespace PriviZo.Presentacion.ModeloVista
         private List<PuestoTrabajo> _listaPuestosTrabajo;
 
 
-        public string TexoPorDefectoPicker
+        public string TextoPorDefectoPicker
         {
-            get => _texoPorDefectoPicker;
-            set => SetValue(ref _texoPorDefectoPicker, value);
+            get => _textoPorDefectoPicker;
+            set => SetValue(ref _textoPorDefectoPicker, value);
         }
-        private string _texoPorDefectoPicker;
+        private string _textoPorDefectoPicker;
 
         public bool CargandoImagenEspacio
         {
@@ -206,7 +206,7 @@ namespace PriviZo.Presentacion.ModeloVista
             // the user's own choice.
             if (EspacioSeleccionado == null)
             {
-                PreCargarDatosEspaciousuario();
+                PreCargarDatosEspacioUsuario();
             }
         }
 
@@ -302,7 +302,7 @@ namespace PriviZo.Presentacion.ModeloVista
                     {
                         tasks = new List<Task>()
                         {
-                            CargarDiasMaximosRexservaAsync(),
+                            CargarDiasMaximosReservaAsync(),
                             CargarImagenPlanoEspacioAsync(EspacioSeleccionado.IdImagen ?? -1),
                             CargarListaPuestosDisponiblesEspacioAsync(EspacioSeleccionado.Id ?? -1, FechaSeleccionada.Value)
                         };
@@ -374,7 +374,7 @@ namespace PriviZo.Presentacion.ModeloVista
             var modeloPuestoTrabajo = new ModeloPuestoTrabajo();
             HabilitarBotonRecargar = false;
             HabilitarPickerPuesto = false;
-            TexoPorDefectoPicker = "";
+            TextoPorDefectoPicker = "";
             // Clearing the selection also turns off the booking button through the
             // PuestoSeleccionado setter, and the previous list is dropped. A desk from the previous
             // list therefore cannot be booked against the new date, even if this load fails.
@@ -402,10 +402,10 @@ namespace PriviZo.Presentacion.ModeloVista
                 if (ListaPuestosTrabajo != null && ListaPuestosTrabajo.Count > 0)
                 {
                     HabilitarPickerPuesto = true;
-                    TexoPorDefectoPicker = Traductor.Traducir("vistaReservar.seleccionarPuesto");
+                    TextoPorDefectoPicker = Traductor.Traducir("vistaReservar.seleccionarPuesto");
                 }
                 else
-                    TexoPorDefectoPicker = Traductor.Traducir("vistaReservar.noHayPuestosDisponibles");
+                    TextoPorDefectoPicker = Traductor.Traducir("vistaReservar.noHayPuestosDisponibles");
             }
         }
         #endregion
@@ -460,7 +460,7 @@ namespace PriviZo.Presentacion.ModeloVista
                     {
                         // This is started without awaiting it, so the finally block below can
                         // re-enable the controls before the date picker is re-enabled.
-                        CargarDiasMaximosRexserva();
+                        CargarDiasMaximosReserva();
                     }
                     
                 }
@@ -479,8 +479,8 @@ namespace PriviZo.Presentacion.ModeloVista
             }
         }
         #endregion
-        #region PreCargarDatosEspaciousuario
-        private void PreCargarDatosEspaciousuario()
+        #region PreCargarDatosEspacioUsuario
+        private void PreCargarDatosEspacioUsuario()
         {
             _ = PreCargarDatosEspacioUsuarioAsync();
         }
@@ -493,7 +493,7 @@ namespace PriviZo.Presentacion.ModeloVista
             ImagenNoDisponible = false;
             HabilitarBotonRecargar = false;
             HabilitarPickerPuesto = false;
-            TexoPorDefectoPicker = "";
+            TextoPorDefectoPicker = "";
             (Espacio edificio, Espacio espacioSeleccionado) espacioBaseUsuario = (null, null);
 
             try
@@ -539,7 +539,7 @@ namespace PriviZo.Presentacion.ModeloVista
         {
             var tasks = new List<Task>()
             {
-                CargarDiasMaximosRexservaAsync(),
+                CargarDiasMaximosReservaAsync(),
                 CargarTextContactoAsync(),
                 CargarCorreoContactoAsync(),
                 CargarNumeroContactoAsync()
@@ -586,12 +586,12 @@ namespace PriviZo.Presentacion.ModeloVista
             }
         }
 
-        private void CargarDiasMaximosRexserva()
+        private void CargarDiasMaximosReserva()
         {
-            _ = CargarDiasMaximosRexservaAsync();
+            _ = CargarDiasMaximosReservaAsync();
         }
 
-        private async Task CargarDiasMaximosRexservaAsync()
+        private async Task CargarDiasMaximosReservaAsync()
         {
             var modeloConstante = new ModeloConstante();
             HabilitarPickerFecha = false;
@@ -611,7 +611,7 @@ namespace PriviZo.Presentacion.ModeloVista
             }
             catch (Exception ex)
             {
-                Log.e($"({nameof(ReservaPuestoModeloVista)}) {nameof(CargarDiasMaximosRexservaAsync)}", ex.Message, ex);
+                Log.e($"({nameof(ReservaPuestoModeloVista)}) {nameof(CargarDiasMaximosReservaAsync)}", ex.Message, ex);
             }
             finally
             {

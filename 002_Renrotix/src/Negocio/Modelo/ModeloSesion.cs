@@ -178,18 +178,18 @@ namespace Renrotix.Negocio.Modelo
 			if (!string.IsNullOrWhiteSpace(urlServidor))
 			{
 				string url;
-				string text = EliminarCaracteresNoTextoDeUrl(urlServidor);
-				if (text.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || text.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+				string urlLimpia = EliminarCaracteresNoTextoDeUrl(urlServidor);
+				if (urlLimpia.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || urlLimpia.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 				{
-					url = text;
+					url = urlLimpia;
 				}
-				else if (!text.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !text.StartsWith("https://", StringComparison.OrdinalIgnoreCase) && ContainsIgnoreCase(text, ".com"))
+				else if (!urlLimpia.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !urlLimpia.StartsWith("https://", StringComparison.OrdinalIgnoreCase) && ContainsIgnoreCase(urlLimpia, ".com"))
 				{
-					url = "https://" + text;
+					url = "https://" + urlLimpia;
 				}
 				else
 				{
-					url = "https://nube.servidor.example/" + text;
+					url = "https://nube.servidor.example/" + urlLimpia;
 				}
 				return url;
 			}

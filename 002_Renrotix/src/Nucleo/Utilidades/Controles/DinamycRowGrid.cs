@@ -47,7 +47,7 @@ namespace Renrotix.Nucleo.Utilidades.Controles
                 // Height depends on Width, which is only known after layout, so it is recomputed
                 // on each size change. Rows are as tall as the columns are wide: Width 320 with
                 // spacing 6 and 3 columns gives (320 - 12) / 3 ≈ 102.7 per row.
-                RecaulcularAlura();
+                RecalcularAltura();
             };
 
             // Se añade la misma distancia de fila a columna 
@@ -74,7 +74,7 @@ namespace Renrotix.Nucleo.Utilidades.Controles
             Children.Add(view, Children.Count % ColumnDefinitions.Count, RowDefinitions.Count - 1);
 
             // Se recalcula el tamaño del grid en pantalla
-            RecaulcularAlura();
+            RecalcularAltura();
 
             //Avisamos de un cambio en el grid
             OnPropertyChanged("Add");
@@ -162,14 +162,14 @@ namespace Renrotix.Nucleo.Utilidades.Controles
             listItems.Clear();
 
             //Se recalcula el  tamaño en pantalla
-            RecaulcularAlura();
+            RecalcularAltura();
         }
 
 
         /// <summary>
         /// Se recalcula el tamaño del grid dinamico
         /// </summary>
-        private void RecaulcularAlura()
+        private void RecalcularAltura()
         {
             // Se recalcula la altura con el formato de un "tile view" segun se han añadido mas columnas
             HeightRequest = ((Width - (ColumnDefinitions.Count - 1) * ColumnSpacing) / ColumnDefinitions.Count) * RowDefinitions.Count;

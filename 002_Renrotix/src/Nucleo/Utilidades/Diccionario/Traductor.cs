@@ -22,7 +22,7 @@ namespace Renrotix.Nucleo.Utilidades.Diccionario
 
 
         /*Obtiene la lista de todos los nombres <Nombre(namespace).Nombre(fichero Diccionario)> de los diccionarios con terminacion resources*/
-        private static readonly List<string> diccionarieResourcesNames = projectAssemblies
+        private static readonly List<string> diccionariesResourcesNames = projectAssemblies
             .SelectMany(a => a.GetManifestResourceNames())
             .Where(rn => rn.Contains("Diccionario") && rn.Contains(".resources"))
             .Select(rn => rn.Replace(".resources", ""))
@@ -30,14 +30,14 @@ namespace Renrotix.Nucleo.Utilidades.Diccionario
 
 
         /*Obtiene los Types de todos los diccionarios, hay que tiener en cunta que se puede usar reflection*/
-        private static readonly List<Type> dicconariesResourcesTypes = projectAssemblies
+        private static readonly List<Type> diccionariesResourcesTypes = projectAssemblies
             .SelectMany(x => x.GetTypes())
-            .Where(t => diccionarieResourcesNames.Contains(t.FullName))
+            .Where(t => diccionariesResourcesNames.Contains(t.FullName))
             .ToList(); //Esta linea devuelve el Type de cada Diccionario que se encuentre en el Namespace Diccionario (Esa ruta es la valida siempre)
 
 
         /*Obtiene los Lazy<...> en los que se basará el gestor de búsqueda*/
-        private static readonly List<Lazy<ResourceManager>> resourcesList = dicconariesResourcesTypes
+        private static readonly List<Lazy<ResourceManager>> resourcesList = diccionariesResourcesTypes
             .Select(r => new Lazy<ResourceManager>(() => new ResourceManager(r.FullName, r.GetTypeInfo().Assembly)))
             .ToList(); //Esta linea devuelve el Lazy de cada Type de Diccionario que ha encontrado con anterioridad
 
