@@ -27,7 +27,7 @@ namespace PriviZo.Nucleo
 
         public static int? DiasAntelacionReserva
         {
-            get => int.TryParse(Preferences.Get(nameof(DiasAntelacionReserva), null), out int dias) ? dias : (int?)null;
+            get => int.TryParse(Preferences.Get(nameof(DiasAntelacionReserva), null), out int dias) ? dias : null;
             set => Preferences.Set(nameof(DiasAntelacionReserva), value?.ToString());
         }
     }

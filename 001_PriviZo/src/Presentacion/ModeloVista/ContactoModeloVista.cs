@@ -129,7 +129,7 @@ namespace PriviZo.Presentacion.ModeloVista
             {
                 PhoneDialer.Open(NumeroContacto.Replace(" ", string.Empty));
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 CopiarNumeroDeContacto();
             }
@@ -157,7 +157,7 @@ namespace PriviZo.Presentacion.ModeloVista
                     To = recipients
                 });
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 CopiarCorreoDeContacto();
             }

@@ -428,8 +428,8 @@ namespace PriviZo.Presentacion.ModeloVista
             // that date. A missing time stays null.
             var fecha = FechaSeleccionada.Value.Date;
 
-            DateTime? horaInicioReserva = puestoTrabajo.HoraMinimaReserva.HasValue ? fecha.Add(puestoTrabajo.HoraMinimaReserva.Value) : (DateTime?)null;
-            DateTime? horaFinReserva = puestoTrabajo.HoraMaximaReserva.HasValue ? fecha.Add(puestoTrabajo.HoraMaximaReserva.Value) : (DateTime?)null;
+            DateTime? horaInicioReserva = puestoTrabajo.HoraMinimaReserva.HasValue ? fecha.Add(puestoTrabajo.HoraMinimaReserva.Value) : null;
+            DateTime? horaFinReserva = puestoTrabajo.HoraMaximaReserva.HasValue ? fecha.Add(puestoTrabajo.HoraMaximaReserva.Value) : null;
 
             var tituloPregunta = fecha.ToString("dddd d MMMM");
             // The price line appears only when the desk has a cost. The "0.##" format drops

@@ -56,7 +56,7 @@ namespace PriviZo.Presentacion.Vista
 
             // Booking is the starting page, wrapped in a NavigationPage so it gets a navigation
             // bar and can push pages.
-            Detail = new NavigationPage((Page)new ReservaPuestoVista());
+            Detail = new NavigationPage(new ReservaPuestoVista());
         }
 
 

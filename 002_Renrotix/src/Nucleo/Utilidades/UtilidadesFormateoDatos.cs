@@ -20,7 +20,7 @@ namespace Renrotix.Nucleo.Utilidades
         /// <summary>El número del texto, o null si el texto no es un número.</summary>
         public static long? ConvertirStringLong(string texto)
         {
-            return long.TryParse(texto, NumberStyles.Integer, CultureInfo.InvariantCulture, out long numero) ? numero : (long?)null;
+            return long.TryParse(texto, NumberStyles.Integer, CultureInfo.InvariantCulture, out long numero) ? numero : null;
         }
     }
 }

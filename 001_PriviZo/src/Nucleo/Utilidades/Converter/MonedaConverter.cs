@@ -11,7 +11,7 @@ namespace PriviZo.Nucleo.Utilidades.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value is double importe ? importe : (object)null;
+            return value is double importe ? importe : null;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
